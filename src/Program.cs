@@ -16,9 +16,7 @@ namespace ShVaultApp
             {
 
                 string Req = args[0];
-                // This check is case-sensitive while the others upper-case first, so "lock"
-                // matches no branch and the program prints nothing.
-                if (Req == "LOCK")
+                if (Req.ToUpper() == "LOCK")
                 {
                     string result = Vault.LockVault("tst", args[1]);
 
