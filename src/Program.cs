@@ -124,7 +124,7 @@ namespace ShVaultApp
             }
 
             catch (Exception ex) {
-                return ex.Message.ToString();
+                return ex.Message;
             }
             return "ok::";
         }
